@@ -1,0 +1,107 @@
+using UnityEngine;
+
+public class ReplaysScript : MonoBehaviour {
+
+    public MenuScript menuScript;
+    public GameObject arenaObj, listObj, listCam;
+    public GameObject listOffset;
+    public GameObject listItem;
+    public GameObject deleteButton, emptyLabel;
+
+    public void Show()
+    {
+        arenaObj.SetActive(true);
+        listObj.SetActive(true);
+        listCam.SetActive(true);
+        ListItems();
+    }
+
+    public void Hide()
+    {
+        arenaObj.SetActive(false);
+        listObj.SetActive(false);
+        listCam.SetActive(false);
+    }
+
+    void ListItems()
+    {
+      listItem.SetActive(false);
+      ClearItems();
+      int len = UserPrefs.GetInt("ReplayCount", 0);
+      bool anyItem = false;
+      for(int i = 0; i < len; i++)
+      {
+        GameObject clone = Object.Instantiate(listItem) as GameObject;
+        clone.SetActive(true);
+        clone.name = i.ToString ();
+        clone.transform.parent = listOffset.transform;
+        clone.transform.localPosition = new Vector3(0, i * 70, 0);
+        clone.transform.localScale = new Vector3(1, 1, 1);
+
+        clone.transform.FindChild("Text").GetComponent<UILabel>().text = (i + 1) + ") "  
+          + UserPrefs.GetString("Replay" + i + "_Name", string.Empty);
+
+        anyItem = true;
+      }
+
+      if(anyItem) {
+        emptyLabel.SetActive(false);
+        deleteButton.SetActive(true);
+      }
+      else {
+        emptyLabel.SetActive(true);
+        deleteButton.SetActive(false);
+      }
+    }
+
+    void ClearItems()
+    {
+      for(int i = 0; i < listOffset.transform.childCount; i++){
+        if(listOffset.transform.GetChild(i).gameObject.activeSelf)
+          Destroy(listOffset.transform.GetChild(i).gameObject);
+      }
+    }
+
+    void BtnReplayItem(GameObject item)
+    {
+        Setting.replayNo = int.Parse(item.name);
+        Setting.replayMode = true;
+        Setting.currentStadium = UserPrefs.GetInt("Replay"+ item.name + "_Stadium", 0);
+        menuScript.LoadLevel("Game");
+    }
+
+    void DeleteItems()
+    {
+        int len = UserPrefs.GetInt("ReplayCount", 0);
+        for (int i = 0; i < len; i++){
+            UserPrefs.DeleteKey("Replay" + i + "_Name");
+            UserPrefs.DeleteKey("Replay" + i + "_Stadium");
+            UserPrefs.DeleteKey("Replay" + i + "_Ball");
+            UserPrefs.DeleteKey("Replay" + i + "_Forma");
+            UserPrefs.DeleteKey("Replay" + i + "_PositionX");
+            UserPrefs.DeleteKey("Replay" + i + "_PositionY");
+            UserPrefs.DeleteKey("Replay" + i + "_PositionZ");
+            UserPrefs.DeleteKey("Replay" + i + "_Distance");
+            UserPrefs.DeleteKey("Replay" + i + "_Speed");
+            UserPrefs.DeleteKey("Replay" + i + "_Direction");
+            UserPrefs.DeleteKey("Replay" + i + "_Level");
+            UserPrefs.DeleteKey("Replay" + i + "_Fire");
+            UserPrefs.DeleteKey("Replay" + i + "_FireNew");
+            UserPrefs.DeleteKey("Replay" + i + "_Bonus");
+        }
+        UserPrefs.SetInt("ReplayCount", 0);
+        ClearItems();
+        ListItems();
+    }
+
+    void BtnDelete()
+    {
+        MessageBox.Show("DConfirm", MessageBoxType.YesNo, AlertType.Question);
+        MessageBox.messageOk += ConfirmOk;
+    }
+
+    void ConfirmOk()
+    {
+        DeleteItems();
+    }
+}
