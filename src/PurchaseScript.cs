@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class PurchaseScript : MonoBehaviour
@@ -9,6 +10,7 @@ public class PurchaseScript : MonoBehaviour
   public MenuScript menuScript;
   public GoogleAnalyticsV3 googleAnalytics;
   public StoreScript storeScript;
+  public string publicKey;
   [HideInInspector] public bool dialogState = false;
   [HideInInspector] public string currentProduct;
 
@@ -77,10 +79,13 @@ public class PurchaseScript : MonoBehaviour
 #endregion
   public void RestorePurchases()
   {
+    GoogleIAB.queryInventory(IAPids);
   }
 
   void OnEnable()
   {
+    GoogleIABManager.billingSupportedEvent += billingSupportedEvent;
+    GoogleIABManager.queryInventorySucceededEvent += queryInventorySucceededEvent;
     GoogleIABManager.purchaseSucceededEvent += purchaseSucceededEvent;
     GoogleIABManager.purchaseFailedEvent += purchaseFailedEvent;
     GoogleIABManager.consumePurchaseSucceededEvent += consumePurchaseSucceededEvent;
@@ -89,10 +94,28 @@ public class PurchaseScript : MonoBehaviour
 
   void OnDisable()
   {
+    GoogleIABManager.billingSupportedEvent -= billingSupportedEvent;
+    GoogleIABManager.queryInventorySucceededEvent -= queryInventorySucceededEvent;
     GoogleIABManager.purchaseSucceededEvent -= purchaseSucceededEvent;
     GoogleIABManager.purchaseFailedEvent -= purchaseFailedEvent;
     GoogleIABManager.consumePurchaseSucceededEvent -= consumePurchaseSucceededEvent;
     GoogleIABManager.consumePurchaseFailedEvent -= consumePurchaseFailedEvent;
+  }
+
+  void billingSupportedEvent()
+  {
+    Setting.IAPReady = true;
+    RestorePurchases();
+  }
+
+  void queryInventorySucceededEvent(List<GooglePurchase> purchases)
+  {
+    foreach (GooglePurchase purchase in purchases)
+    {
+      CompletePurchase(true, purchase.productId, true);
+      if(purchase.productId.StartsWith("ticket") || purchase.productId.StartsWith("mp"))
+        GoogleIAB.consumeProduct(purchase.productId);
+    }
   }
 
   void purchaseSucceededEvent(GooglePurchase purchase)
@@ -122,6 +145,7 @@ public class PurchaseScript : MonoBehaviour
 
   void Start()
   {
+    GoogleIAB.init(publicKey);
     if (menuScript == null){
         buyList.transform.Find("free-coin").gameObject.SetActive(false);
     }

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MenuFooter : MonoBehaviour
+{
+  public GameObject rateGift;
+
+  public void HideRateGift()
+  {
+    rateGift.SetActive(false);
+  }
+}
