@@ -208,9 +208,11 @@ public class GameTests
     Run("PurchaseDialog BtnBall 7");
     File.Delete("PlayerPrefs.txt");
     Setting.storeBall[7].opened = 0;
+    Setting.currentBall = 0;
     Setting.IAPReady = false;
     Scene.Build();
     Assert.True(Setting.IAPReady);
+    Assert.Equal(0, Setting.currentBall);
     Assert.Equal(1, Setting.storeBall[7].opened);
     Assert.Equal(1, UserPrefs.GetInt("Ball7_Open", 0));
   }
