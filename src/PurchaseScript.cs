@@ -261,14 +261,14 @@ public class PurchaseScript : MonoBehaviour
   public void BuyPack(GameObject go)
   {
     string pack = go.name.ToLower();
-    ProductPurchase(pack.ToLower());
+    ProductPurchase(pack);
     googleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("Purchase").SetEventAction("Buy Pack").SetEventLabel("Try " + pack));
   }
 
   public void BuyTicket(GameObject go)
   {
     string ticket = go.name.ToLower();
-    ProductPurchase(ticket.ToLower());
+    ProductPurchase(ticket);
     googleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("Purchase").SetEventAction("Buy Ticket").SetEventLabel("Try " + ticket));
   }
 
