@@ -336,7 +336,7 @@ public class PurchaseScript : MonoBehaviour
       {
         if (productID == "ballcheap" || productID == "ballukcheap")
         {
-          UserPrefs.SetInt("Ball" + (26) + "_Open", 1);
+          UserPrefs.SetInt("Ball" + 26 + "_Open", 1);
           Setting.storeBall[26].opened = 1;
           Setting.currentBall = 26;
         }

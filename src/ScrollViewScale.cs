@@ -11,7 +11,7 @@ public class ScrollViewScale : MonoBehaviour {
     allChildren = gameObject.GetComponentsInChildren<UIDragDropItem>();
     foreach (UIDragDropItem item in allChildren)
     {
-      float scaleVal = Mathf.Abs(Mathf.Abs(transform.localPosition.x) - Mathf.Abs(item.transform.localPosition.x))/(570);
+      float scaleVal = Mathf.Abs(Mathf.Abs(transform.localPosition.x) - Mathf.Abs(item.transform.localPosition.x))/570;
       if(scaleVal > 0 && scaleVal < 2){
         item.transform.localScale = new Vector3(1 - scaleVal/8, 1 - scaleVal/8, 1);
       }
