@@ -127,7 +127,7 @@ public class PurchaseScript : MonoBehaviour
     googleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("Purchase").SetEventAction(purchase.productId).SetEventLabel("Success"));
   }
 
-  void purchaseFailedEvent( string error, int k )
+  void purchaseFailedEvent( string error, int response )
   {
     MessageBox.Dismiss();
     Debug.Log("purchaseFailedEvent: " + error);
